@@ -69,10 +69,10 @@ namespace PrilaRia
                             fcn.SpectrumCount = mProfileReader.NumScans;
                             CopyTICArrays(fcn, mProfileReader.RetentionArray, mProfileReader.TicArray);
 
-                            string strDesc = mProfileReader.Metadata.Description;
-                            string strAcqDate = mProfileReader.Metadata.AcquiredDateTime;
-                            string strIonMode = mProfileReader.Metadata.IonizationMode;
-                            string strCIGas = mProfileReader.Metadata.CIGas;
+                            mDescription = mProfileReader.Metadata.Description;
+                            mAcqTime = mProfileReader.Metadata.AcquiredDateTime;
+                            string strIonMode = mIonizationMode = mProfileReader.Metadata.IonizationMode;
+                            mCIGas = mProfileReader.Metadata.CIGas;
 
                             fcn.IonModeName = strIonMode;
                             // A "+" anywhere in the ionization mode wins over "-"; with neither,
@@ -101,10 +101,10 @@ namespace PrilaRia
                             fcn.SpectrumCount = mCentroidReader.NumScans;
                             CopyTICArrays(fcn, mCentroidReader.RetentionArray, mCentroidReader.TicArray);
 
-                            string strDesc = mCentroidReader.Metadata.Description;
-                            string strAcqDate = mCentroidReader.Metadata.AcquiredDateTime;
-                            string strIonMode = mCentroidReader.Metadata.IonizationMode;
-                            string strCIGas = mCentroidReader.Metadata.CIGas;
+                            mDescription = mCentroidReader.Metadata.Description;
+                            mAcqTime = mCentroidReader.Metadata.AcquiredDateTime;
+                            string strIonMode = mIonizationMode = mCentroidReader.Metadata.IonizationMode;
+                            mCIGas = mCentroidReader.Metadata.CIGas;
 
                             fcn.IonModeName = strIonMode;
                             if (strIonMode.Contains("+"))
@@ -198,6 +198,7 @@ namespace PrilaRia
             // now load other arrays
             if (bOk == true)
             {
+                mPath = System.IO.Path.GetFileName(filePath);
                 ReadFunctionsAndMetadata();
             }
 
@@ -250,12 +251,11 @@ namespace PrilaRia
         }
 
         /// <summary>
-        /// Returns unknown for any index, even where the stored function has a polarity from its
-        /// ion mode.
+        /// The polarity taken from the function's ion mode; unknown for an out-of-range index.
         /// </summary>
         public FunctionPolarity FunctionPolarityType(int nFunction)
         {
-            return FunctionPolarity.ePolarityUnknown;
+            return (nFunction >= 0 && nFunction < mFcns.Count) ? mFcns[nFunction].Polarity : FunctionPolarity.ePolarityUnknown;
         }
 
         public bool FunctionIsProfile(int nFunction)
