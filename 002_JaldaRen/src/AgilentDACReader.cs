@@ -98,7 +98,7 @@ namespace JaldaRen
                         }
                         int msOrder = ( details.MsLevel == MsLevel.MS ) ? 1 : 2;
                         IonizationMode ionMode = details.IonizationMode;
-                        MsScanType scanType = details.MsScanType;
+                        MSScanType scanType = details.MsScanType;
                         // In files with high/low fragmentation data, the MS level is replaced by
                         // the fragmentation class: high-energy frames become MS2 and all others
                         // MS1.
@@ -260,7 +260,7 @@ namespace JaldaRen
             mbHasProfileData = false;
             mbHasCentroidData = false;
             // The path is treated as a data folder that contains an AcqData subfolder.
-            DirectoryInfo fileInfo = new DirectoryInfo( filePath + "\\AcqData" );
+            DirectoryInfo fileInfo = new DirectoryInfo( Path.Combine( filePath, "AcqData" ) );
             if( fileInfo.Exists )
             {
                 FileInfo[] files = fileInfo.GetFiles( "MSProfile.bin");
@@ -436,10 +436,8 @@ namespace JaldaRen
                         msType = FunctionMSMSType.eProduct;
                         break;
 
-                    // Precursor ion scans are reported as product-type MS/MS here, as the code
-                    // stands.
                     case MSScanType.PrecursorIon:
-                        msType = FunctionMSMSType.eProduct;
+                        msType = FunctionMSMSType.ePrecursor;
                         break;
 
                     case MSScanType.NeutralLoss:
@@ -959,9 +957,8 @@ namespace JaldaRen
                                 IDoubleRange[] ranges = specData.MzOfInterestRanges;
                                 if( ( ranges != null ) && ( ranges.Length > 0 ) )
                                 {
-                                    // This uses the first m/z-of-interest range, whereas
-                                    // SpectrumByIndex uses the last.
-                                    IDoubleRange lastRange = ranges[ 0 ];
+                                    // The last m/z-of-interest range, as in SpectrumByIndex.
+                                    IDoubleRange lastRange = ranges[ ranges.Length - 1 ];
                                     ms.PrecursorMZ = ( lastRange.Max + lastRange.Min ) / 2.0;
                                 }
                             }

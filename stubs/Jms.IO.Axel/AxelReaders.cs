@@ -1,8 +1,7 @@
 // STAND-IN for the vendor's Jms.IO.Axel library, which no registry serves. It holds only the
 // members that PrilaRia calls; build PrilaRia with -p:AxelDll=PATH to use the real DLL instead.
 //
-// It reads a plain text file of its own. Blank lines and lines starting with '#' are skipped;
-// every other line is fields separated by '|':
+// It reads a plain text file of its own (records as ../StandInText.cs reads them):
 //   Data | Profile              the kinds of data the file holds: Profile, Centroid, or both
 //                               ("Profile, Centroid"); each reader opens only its own kind
 //   Description | text          metadata, each optional
@@ -15,7 +14,6 @@
 //                               its m/z:intensity points separated by spaces
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 
@@ -67,11 +65,8 @@ namespace Jms.IO.Axel
             string[] kinds = new string[0];
             try
             {
-                foreach (string line in File.ReadLines(path).Select(l => l.Trim()))
+                foreach (string[] f in StandInText.Records(path))
                 {
-                    if (line.Length == 0 || line.StartsWith("#"))
-                        continue;
-                    string[] f = line.Split('|').Select(s => s.Trim()).ToArray();
                     switch (f[0])
                     {
                         case "Data": kinds = f[1].Split(',').Select(s => s.Trim()).ToArray(); break;
@@ -81,16 +76,15 @@ namespace Jms.IO.Axel
                         case "CIGas": metadata.CIGas = f[1]; break;
                         case "Function": functions.Add(new List<Scan>()); break;
                         case "Scan":
-                            double[][] points = f[2].Split(' ', StringSplitOptions.RemoveEmptyEntries)
-                                .Select(p => p.Split(':').Select(v => double.Parse(v, CultureInfo.InvariantCulture)).ToArray()).ToArray();
+                            double[][] points = StandInText.Points(f[2]);
                             functions[functions.Count - 1].Add(new Scan
                             {
-                                RetentionTime = double.Parse(f[1], CultureInfo.InvariantCulture),
-                                Mz = points.Select(p => p[0]).ToArray(),
-                                Intensity = points.Select(p => p[1]).ToArray()
+                                RetentionTime = StandInText.Number(f[1]),
+                                Mz = points[0],
+                                Intensity = points[1]
                             });
                             break;
-                        default: throw new FormatException("Unknown line: " + line);
+                        default: throw new FormatException("Unknown record: " + f[0]);
                     }
                 }
             }
