@@ -184,7 +184,7 @@ namespace Agilent.MassSpectrometry.MIDAC
         }
         public IDoubleRange DriftTimeRange
         {
-            get { return Bins.Count == 0 ? null : DriftTimes(Bins.Keys.First(), Bins.Keys.Last()); }
+            get { IIntRange bins = DriftBinRange; return bins == null ? null : DriftTimes(bins.Min, bins.Max); }
         }
         public IDoubleRange AbundRange
         {
@@ -283,8 +283,8 @@ namespace Agilent.MassSpectrometry.MIDAC
 
         private IMidacSpecDataMs TotalFrameMs(int frame)
         {
-            Frame f = Get(frame);
-            return (f == null || f.Bins.Count == 0) ? null : f.Sum(f.Bins.Keys.First(), f.Bins.Keys.Last());
+            IIntRange bins = Get(frame)?.DriftBinRange;
+            return bins == null ? null : Get(frame).Sum(bins.Min, bins.Max);
         }
 
         public IMidacSpecDataMs ProfileTotalFrameMs(MidacSpecFormat format, int frame)
