@@ -68,6 +68,7 @@ Bin | 12 | 100:2
         Assert.Equal(new[] { 1.0, 4 }, drift.IntensityArray);
         Assert.Equal(0.01, drift.StartDriftTime);
         Assert.Equal(20, drift.StartDriftBinIndex);
+        Assert.Equal(FunctionMSType.eMS, drift.ScanType);
         Assert.Equal(500.5, reader.FrameSpectrumByIndex(1, 0, 0).PrecursorMZ);
         Assert.Null(reader.FrameSpectrumByIndex(0, 0, 2));
 

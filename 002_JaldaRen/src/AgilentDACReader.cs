@@ -943,6 +943,7 @@ namespace JaldaRen
                             ms.MSOrder = mFcns[ nFunction ].MSOrder;
                             ms.PrecursorMZ = 0.0;
                             ms.Polarity = FunctionPolarityType( nFunction );
+                            ms.ScanType = FunctionType( nFunction );
                             IDoubleRange[] driftTimeRanges = specData.DriftTimeRanges;
                             if( ( driftTimeRanges != null ) && ( driftTimeRanges.Length > 0 ) )
                             {
