@@ -45,6 +45,9 @@ Bin | 12 | 100:2
         IAgilentDACReader byLevel = Open(Frames.Replace("HiLoFragData | true", "HiLoFragData | false"));
         Assert.Equal(new[] { 1.0, 1.1 }, byLevel.RetentionTimes(0));
         Assert.Equal(2, byLevel.FunctionMSOrder(1));
+
+        // A MassHunter part that fails to read leaves the frames open.
+        Assert.Equal(2, JaldaRenTests.Open("IMSFrames.txt", Frames, "MSScan.bin", "Scan | x\n").FunctionCount);
     }
 
     [Fact]

@@ -122,7 +122,7 @@ Scan | 1.0 | MS | Scan | Positive | ESI | 120
     public void AcquiredMZRangeFallsBackToAMeasuredRange()
     {
         Assert.Equal(new[] { 100.0, 1000 }, ((IAgilentDACReader2)OpenBoth("MzRange | 100 | 1000\n" + Scans)).AcquiredMZRange(0));
-        Assert.Equal(new[] { 99.9, 100.1 }, ((IAgilentDACReader2)OpenBoth()).AcquiredMZRange(4));
+        Assert.Equal(new[] { 99.9, 100.1 }, ((IAgilentDACReader2)OpenBoth()).AcquiredMZRange(1));
         Assert.Equal(new[] { 0.0, 0 }, ((IAgilentDACReader2)Open("MSScan.bin", Scans, "MSPeak.bin", Peaks)).AcquiredMZRange(0));
     }
 

@@ -294,9 +294,14 @@ namespace JaldaRen
 
                 // If it's IMS data, we still might need MH since it can contain TWC, BPC, or profile data.
                 mMSDataReader = new MassSpecDataReader();
-                // This call is not wrapped in try/catch, unlike the non-IMS branch, so an
-                // exception here reaches the caller.
-                if( !mMSDataReader.OpenDataFile( filePath ) )
+                try
+                {
+                    if( !mMSDataReader.OpenDataFile( filePath ) )
+                    {
+                        mMSDataReader = null;
+                    }
+                }
+                catch( System.Exception ) // It can throw if something it opens doesn't work
                 {
                     mMSDataReader = null;
                 }
@@ -311,9 +316,10 @@ namespace JaldaRen
                 mMSDataReader = new MassSpecDataReader();
                 try
                 {
-                    // The return value is ignored. A false result still leaves a reader set, and
-                    // only an exception clears it.
-                    mMSDataReader.OpenDataFile( filePath );
+                    if( !mMSDataReader.OpenDataFile( filePath ) )
+                    {
+                        mMSDataReader = null;
+                    }
                 }
                 catch( System.Exception ) // It can throw if something it opens doesn't work
                 {
@@ -498,12 +504,11 @@ namespace JaldaRen
                 double minMZ = mFcns[ nFunction ].MinMZ;
                 double maxMZ = mFcns[ nFunction ].MaxMZ;
                 // When the function has no stored range (both values are 0 or below), the range is
-                // taken from the first scan of the whole file that gives positive values. That
-                // scan may belong to a different function. The result is cached in the function.
+                // taken from the function's first scan that gives positive values. The result is
+                // cached in the function.
                 if ( ( minMZ <= 0.0 ) && ( maxMZ <= 0.0 ) )
                 {
-                    int nScans = (int)mScanFileInfo.TotalScansPresent;
-                    for( int nScan = 0; nScan < nScans; nScan ++ )
+                    foreach( int nScan in mFcns[ nFunction ].scanIndexes )
                     {
                         IMSScanRecord scanRecord = mMSDataReader.GetScanRecord( nScan );
                         if( scanRecord != null )
@@ -814,8 +819,7 @@ namespace JaldaRen
                                 ms.StartDriftBinIndex = driftBinRange.Min;
                                 ms.EndDriftBinIndex = driftBinRange.Max;
                                 // If the spectrum has no drift times, the frame's bin range is
-                                // converted instead. This value stays in milliseconds and is not
-                                // divided by 1000.
+                                // converted instead, from milliseconds to seconds.
                                 if( !isSet )
                                 {
                                     double dMin = (double)ms.StartDriftBinIndex;
@@ -823,8 +827,8 @@ namespace JaldaRen
                                     if( frameInfo.FrameUnitConverter.Convert( MidacUnits.DriftBins, MidacUnits.TimeInMs, ref dMin ) &&
                                         frameInfo.FrameUnitConverter.Convert( MidacUnits.DriftBins, MidacUnits.TimeInMs, ref dMax ) )
                                     {
-                                        ms.StartDriftTime = dMin;
-                                        ms.EndDriftTime = dMax;
+                                        ms.StartDriftTime = dMin / 1000.0;
+                                        ms.EndDriftTime = dMax / 1000.0;
                                     }
                                 }
                             }

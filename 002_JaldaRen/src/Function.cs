@@ -25,23 +25,16 @@ namespace JaldaRen
             Name = "";
         }
 
-        /// <summary>
-        /// Dereferences both operands without a null check, so a null on either side throws
-        /// NullReferenceException; Equals guards only the argument side.
-        /// </summary>
         public static bool operator ==(Function lhs, Function rhs)
         {
+            if (ReferenceEquals(lhs, null) || ReferenceEquals(rhs, null)) { return ReferenceEquals(lhs, rhs); }
             return lhs.ScanType == rhs.ScanType && lhs.Polarity == rhs.Polarity && lhs.IonMode == rhs.IonMode
                 && lhs.MSOrder == rhs.MSOrder && lhs.FragmentorVoltage == rhs.FragmentorVoltage && lhs.IsProfile == rhs.IsProfile;
         }
         public static bool operator !=(Function lhs, Function rhs) { return !(lhs == rhs); }
 
         public override bool Equals(Object obj) { Function other = obj as Function; return !ReferenceEquals(other, null) && this == other; }
-        /// <summary>
-        /// Hash comes from object identity while equality is by value, so two equal Functions can
-        /// land in different hash buckets of a Dictionary or HashSet.
-        /// </summary>
-        public override int GetHashCode() { return base.GetHashCode(); }
+        public override int GetHashCode() { return HashCode.Combine(ScanType, Polarity, IonMode, MSOrder, FragmentorVoltage, IsProfile); }
 
         public string IonModeName
         {
