@@ -52,6 +52,8 @@ namespace PrilaRia
         // Equality operators
         public static bool operator ==(Function lhs, Function rhs)
         {
+            if (ReferenceEquals(lhs, null) || ReferenceEquals(rhs, null))
+                return ReferenceEquals(lhs, rhs);
             return (lhs.ScanType == rhs.ScanType) 
                 && (lhs.Polarity == rhs.Polarity) 
                 && (lhs.MSOrder == rhs.MSOrder)
@@ -71,7 +73,7 @@ namespace PrilaRia
         // Overridden Function::GetHashCode method
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return HashCode.Combine(ScanType, Polarity, MSOrder, IsProfile);
         }
 
 
@@ -86,7 +88,7 @@ namespace PrilaRia
                     // construct a default display name
                     if (Polarity == FunctionPolarity.ePositive)
                         sLabel += "(+) ";
-                    else
+                    else if (Polarity == FunctionPolarity.eNegative)
                         sLabel += "(-) ";
 
                     sLabel = sLabel + IonModeName + " ";

@@ -279,8 +279,8 @@ namespace PrilaRia
 
         /// <summary>
         /// Returns null for an out-of-range index or when the reader cannot switch function or read
-        /// the scan. The function index is passed to the reader directly, which assumes no function
-        /// was skipped while loading.
+        /// the scan. The reader is switched to the function's own reader index, which differs from
+        /// the list position when a function was skipped while loading.
         /// </summary>
         public IMSSpectrum SpectrumByIndex(int nFunction, int nSpectrum)
         {
@@ -293,7 +293,7 @@ namespace PrilaRia
                 {
                     string strMsg = "";
                     if (
-                        mProfileReader.ChangeFunction(nFunction, ref strMsg)
+                        mProfileReader.ChangeFunction(mFcns[nFunction].Index, ref strMsg)
                         && mProfileReader.ReadSpectrum(nSpectrum, ref strMsg)
                         )
                     {
@@ -316,7 +316,7 @@ namespace PrilaRia
                 {
                     string strMsg = "";
                     if (
-                        mCentroidReader.ChangeFunction(nFunction, ref strMsg)
+                        mCentroidReader.ChangeFunction(mFcns[nFunction].Index, ref strMsg)
                         && mCentroidReader.ReadSpectrum(nSpectrum, ref strMsg)
                         )
                     {
