@@ -361,7 +361,7 @@ namespace PrilaRia
             {
                 result = new Chromatogram();
 
-                result.Count = (int)mFcns[nFunction].SpectrumCount;
+                result.Count = mFcns[nFunction].SpectrumCount;
                 long n = result.Count;
                 for (int i = 0; i < n; ++i)
                 {

@@ -568,22 +568,19 @@ namespace JaldaRen
                     IMidacFrameInfo frameInfo = mIMSDataReader.FrameInfo( nScan + 1 ); // nScan is 0-based, IMS searches are 1-based
                     if ( frameInfo != null )
                     {
-                        // The variable name says drift time, but the value read is the frame's m/z
-                        // range.
-                        IDoubleRange driftTimeRange = frameInfo.MzRange;
-                        if( driftTimeRange != null )
+                        IDoubleRange frameMzRange = frameInfo.MzRange;
+                        if( frameMzRange != null )
                         {
                             mzRange = new double[ 2 ];
-                            mzRange[ 0 ] = driftTimeRange.Min;
-                            mzRange[ 1 ] = driftTimeRange.Max;
+                            mzRange[ 0 ] = frameMzRange.Min;
+                            mzRange[ 1 ] = frameMzRange.Max;
                         }
                     }
                 }
                 else if ( mMSDataReader != null )
                 {
-                    int sg = mFcns[ nFunction ].scanIndexes[ nSpecOrFrame ];
                     DesiredMSStorageType dataType = FunctionIsProfile( nFunction ) ? DesiredMSStorageType.Profile : DesiredMSStorageType.PeakElseProfile;
-                    IBDASpecData spectrum = mMSDataReader.GetSpectrum( sg, null, null, dataType );
+                    IBDASpecData spectrum = mMSDataReader.GetSpectrum( nScan, null, null, dataType );
                     if ( spectrum != null )
                     {
                         IRange massRange = spectrum.MeasuredMassRange;
@@ -771,7 +768,7 @@ namespace JaldaRen
                             IIntRange binRange = rangeFrameInfo.DriftBinRange;
                             if( binRange != null )
                             {
-                                DoubleRange db = new DoubleRange( (double)binRange.Min, (double)binRange.Max, MidacUnits.DriftBins );
+                                DoubleRange db = new DoubleRange( binRange.Min, binRange.Max, MidacUnits.DriftBins );
                                 specData = mIMSDataReader.FrameMs( nScan + 1, db, MidacSpecFormat.Uniform, true, AbundanceMeasure.Sum );
                                 bIsCentroid = false;
                             }
@@ -822,8 +819,8 @@ namespace JaldaRen
                                 // converted instead, from milliseconds to seconds.
                                 if( !isSet )
                                 {
-                                    double dMin = (double)ms.StartDriftBinIndex;
-                                    double dMax = (double)ms.EndDriftBinIndex;
+                                    double dMin = ms.StartDriftBinIndex;
+                                    double dMax = ms.EndDriftBinIndex;
                                     if( frameInfo.FrameUnitConverter.Convert( MidacUnits.DriftBins, MidacUnits.TimeInMs, ref dMin ) &&
                                         frameInfo.FrameUnitConverter.Convert( MidacUnits.DriftBins, MidacUnits.TimeInMs, ref dMax ) )
                                     {
@@ -1015,7 +1012,7 @@ namespace JaldaRen
                                 float[] floatYs = bpc.YArray;
                                 for( int i = 0; i < nIntys; i++ )
                                 {
-                                    tempPeaks[ i ] = (double)floatYs[ i ];
+                                    tempPeaks[ i ] = floatYs[ i ];
                                 }
 
                                 mFcns[ nFunction ].bpIntys = tempPeaks.ToList();
@@ -1302,16 +1299,16 @@ namespace JaldaRen
                         float[] floatYs = chrom.YArray;
                         for( int i = 0; i < nPts; i++ )
                         {
-                            tempPeaks[ i ] = (double)floatYs[ i ];
+                            tempPeaks[ i ] = floatYs[ i ];
                         }
                         trace = new Chromatogram();
                         // X values are passed through as read. Y values are widened from float to
                         // double.
                         trace.RetentionTimeArray = chrom.XArray;
-                        trace.IntensityArray = tempPeaks.ToArray();
+                        trace.IntensityArray = tempPeaks;
                         trace.Description = chrom.SignalDescription;
-                        DataUnit dataUnit = new DataUnit();
-                        DataValueType typeRead = new DataValueType();
+                        DataUnit dataUnit;
+                        DataValueType typeRead;
                         chrom.GetXAxisInfoChrom( out dataUnit, out typeRead );
                         trace.XAxisUnits = dataUnit.ToString();
                         chrom.GetYAxisInfoChrom( out dataUnit, out typeRead );
