@@ -1100,10 +1100,10 @@ namespace JaldaRen
                         double[] arrivalTimes = new double[ nScans ];
                         for( int i = 0; i < nScans; i++ )
                         {
-                            double dTmp = nonEmptyDriftBins[ i ];
-                            if( uc.Convert( MidacUnits.DriftBins, MidacUnits.TimeInMs, ref dTmp ) )
+                            double arrivalTime = nonEmptyDriftBins[ i ];
+                            if( uc.Convert( MidacUnits.DriftBins, MidacUnits.TimeInMs, ref arrivalTime ) )
                             {
-                                arrivalTimes[ i ] = dTmp / 1000.0; // Return value is in seconds, not milliseconds
+                                arrivalTimes[ i ] = arrivalTime / 1000.0; // Return value is in seconds, not milliseconds
                             }
                             else
                             {
