@@ -251,6 +251,25 @@ namespace JaldaRen
             return ( mTWCRTs != null ) && ( mTWCRTs.Length > 0 );
         }
 
+        /// <summary>
+        /// Leaves mMSDataReader null when the MassHunter reader cannot open the folder.
+        /// </summary>
+        private void OpenMSDataReader( string filePath )
+        {
+            mMSDataReader = new MassSpecDataReader();
+            try
+            {
+                if( !mMSDataReader.OpenDataFile( filePath ) )
+                {
+                    mMSDataReader = null;
+                }
+            }
+            catch( System.Exception ) // It can throw if something it opens doesn't work
+            {
+                mMSDataReader = null;
+            }
+        }
+
         public bool Open( string filePath )
         {
             // Close resets all state, so a reader can be reopened on another path.
@@ -293,18 +312,7 @@ namespace JaldaRen
                 }
 
                 // If it's IMS data, we still might need MH since it can contain TWC, BPC, or profile data.
-                mMSDataReader = new MassSpecDataReader();
-                try
-                {
-                    if( !mMSDataReader.OpenDataFile( filePath ) )
-                    {
-                        mMSDataReader = null;
-                    }
-                }
-                catch( System.Exception ) // It can throw if something it opens doesn't work
-                {
-                    mMSDataReader = null;
-                }
+                OpenMSDataReader( filePath );
                 if( mMSDataReader != null )
                 {
                     mScanFileInfo = mMSDataReader.MSScanFileInformation;
@@ -313,18 +321,7 @@ namespace JaldaRen
             // Otherwise, use MH
             else
             {
-                mMSDataReader = new MassSpecDataReader();
-                try
-                {
-                    if( !mMSDataReader.OpenDataFile( filePath ) )
-                    {
-                        mMSDataReader = null;
-                    }
-                }
-                catch( System.Exception ) // It can throw if something it opens doesn't work
-                {
-                    mMSDataReader = null;
-                }
+                OpenMSDataReader( filePath );
                 if( mMSDataReader != null )
                 {
                     mPath = filePath;
